@@ -1,0 +1,10 @@
+namespace IS.DaldeNia.Platform.BLL.Infrastructure
+{
+    public enum ArchiveTypeENUM
+    {
+        BEFOREDATE,
+        LASTDAYS,
+        ALLOWWITHNOTCONTROL, 
+        NONE
+    }  
+}

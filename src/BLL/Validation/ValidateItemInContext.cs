@@ -1,0 +1,85 @@
+using System;
+using System.Data.Entity.Validation;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using IS.DaldeNia.Platform.Core.Data;
+using IS.DaldeNia.Platform.DAL.Common;
+
+namespace IS.DaldeNia.Platform.BLL
+{
+    public class ValidateItemInContext<T> where T : DomainObject, new()
+    {
+        private UnitOfWorkBase uow;
+
+        public ValidateItemInContext(UnitOfWorkBase uow) 
+        {
+            this.uow = uow;
+        }
+
+
+        public ValidateContextResult Validate(T item)
+        {
+            ValidateContextResult validateDBException = new ValidateContextResult();
+            validateDBException.IsValidate = true;
+
+            var entity = uow.DbSet<T>().Local.FirstOrDefault(x => x == item);
+            if (entity == null)
+            {
+                validateDBException.IsValidate = false;
+				validateDBException.Message = "Объект не найден в контексте для проверки обязательных полей";
+                return validateDBException;
+            }
+
+            var listWithError = uow.Validate().ToList();
+            var ourEntityError = uow._context.Entry(item).GetValidationResult();
+            if (!ourEntityError.IsValid) listWithError.Add(ourEntityError);
+
+            if (listWithError.Count > 0)
+            {
+                foreach (DbEntityValidationResult item1 in listWithError)
+                {
+                    validateDBException.AddEntity((DomainObject)item1.Entry.Entity);
+                }
+
+                var error = listWithError[0];
+                validateDBException.AddEntity((DomainObject)error.Entry.Entity);
+                validateDBException.IsValidate = false;
+                if (error.ValidationErrors.Count > 0)
+                {
+                    string message; ;
+                    ShowErrors(error, (object)error.Entry.Entity, out message);
+                    validateDBException.Message = new StringBuilder(validateDBException.Message).Append(message).ToString();
+                }
+            }
+
+
+
+
+            return validateDBException;
+        }
+
+        protected virtual bool ShowErrors(DbEntityValidationResult error, object entity, out string message)
+        {
+            message = string.Empty;
+
+            if (error != null && error.ValidationErrors.Count > 0)
+            {
+
+                var summaryAttributes = entity.GetType().GetCustomAttributes(typeof(Core.Data.SummaryAttribute), true).ToList();
+                if (summaryAttributes.Count > 0)
+                    message = string.Format("Не заполнены обязательные поля записи{1} {0}:", "<b>" + ((Core.Data.SummaryAttribute)summaryAttributes[0]).Summary + "</b>", Environment.NewLine);
+                else
+                    message = "Не заполнены обязательные поля формы:";
+
+                foreach (var item in error.ValidationErrors)
+                {
+                    message = new StringBuilder(message).Append(Environment.NewLine).Append(item.ErrorMessage).ToString();
+                }
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

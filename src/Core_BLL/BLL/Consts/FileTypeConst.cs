@@ -1,0 +1,8 @@
+namespace IS.DaldeNia.Platform.BLL.Consts
+{
+    public class FileTypeConst
+    {
+        public const string JPG = "JPG";
+        public const string PNG = "PNG";
+    }
+}

@@ -1,0 +1,6 @@
+namespace IS.DaldeNia.Platform.BLL.CreateItemStrategy.CreateParamTypes.Interface
+{
+    public class CreateParam : ICreateParam
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace IS.DaldeNia.Platform.BLL.Infrastructure.Enum
+{
+    public enum OrderType { ASC, DESC }
+}
