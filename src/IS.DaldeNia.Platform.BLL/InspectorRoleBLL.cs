@@ -6,8 +6,6 @@ using IS.DaldeNia.Platform.DAL.Common;
 using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.BLL.Interface;
 using System.Linq.Expressions;
-using IS.DaldeNia.Platform.DAL.Common.Infrastructure;
-using IS.DaldeNia.Platform.Core.Data.SearchExpression;
 using IS.DaldeNia.Platform.BLL.Validate;
 
 

@@ -10,7 +10,6 @@ using IS.DaldeNia.Platform.DAL.Common;
 using System.Drawing;
 using System.IO;
 using System.Drawing.Imaging;
-using IS.DaldeNia.Platform.DAL.CompleteObject;
 using IS.DaldeNia.Platform.Common;
 using IS.DaldeNia.Platform.Core.Data.Consts;
 

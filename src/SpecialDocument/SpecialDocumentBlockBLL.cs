@@ -9,7 +9,6 @@ using IS.DaldeNia.Platform.Core.Data.Consts;
 using IS.DaldeNia.Platform.DAL.Common;
 using IS.DaldeNia.Platform.DAL.Common.DAL.SpecialDocument.Interface;
 using IS.DaldeNia.Platform.Common;
-using IS.DaldeNia.Platform.DAL.Common.Exceptions;
 
 namespace IS.DaldeNia.Platform.BLL.SpecialDocument
 {

@@ -4,7 +4,6 @@ using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.BLL.Validate;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.Platform.DAL.Common.Tuple;
 
 namespace IS.DaldeNia.Platform.BLL.SpecialDocument
 {

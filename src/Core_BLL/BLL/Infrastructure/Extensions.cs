@@ -1,10 +1,6 @@
 using IS.DaldeNia.Platform.BLL.Common;
 using IS.DaldeNia.Platform.Core.Data;
-using IS.DaldeNia.Platform.Core.Data.Base.Command.Result;
-using IS.DaldeNia.Platform.Core.Data.Data;
 using IS.DaldeNia.Platform.Core.Data.Domain;
-using IS.DaldeNia.Platform.Core.Data.View.Interface;
-using IS.DaldeNia.Platform.Core.Data.ViewLinq;
 using IS.DaldeNia.Platform.Common;
 using System;
 

@@ -16,7 +16,7 @@ namespace IS.DaldeNia.Platform.BLL.Infrastructure.Enum
 
         public string GetForLinq()
         {
-            return $"{Name}:{((OrderType == OrderType.Ascending ? "false" : "true"))}";
+            return $"{Name}:{((OrderType == OrderType.ASC ? "false" : "true"))}";
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using IS.DaldeNia.Platform.Common;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
 

@@ -31,7 +31,7 @@ namespace IS.DaldeNia.Platform.BLL.AbstractOperationCRUDBLL
         private PrepareItemResult<T> RefillSpoiledSpecialDocument(PrepareItemResult<T> prepResult, QueryParamDeserialize queryParamDeserialize)
         {
             var item = prepResult.Item;
-            var newSpoiledSpecialDocumentList = queryParamDeserialize.GetObject<List<SpecialDocument>>("NewSpoiledSpecialDocumentList");
+            var newSpoiledSpecialDocumentList = queryParamDeserialize.GetObject<List<Core.Data.SpecialDocument>>("NewSpoiledSpecialDocumentList");
 
             if (newSpoiledSpecialDocumentList == null)
             {

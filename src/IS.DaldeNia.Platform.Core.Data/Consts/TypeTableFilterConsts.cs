@@ -1,0 +1,7 @@
+namespace IS.DaldeNia.Platform.Core.Data.Consts
+{
+    public class TypeTableFilterConsts
+    {
+        public const string EQUALS = "=";
+    }
+}

@@ -1,0 +1,9 @@
+namespace IS.DaldeNia.Platform.Core.Data.Infrastructure.ParamQuery.Payment
+{
+    /// <summary>
+    /// Параметры выборки видов платных действий
+    /// </summary>
+    public class PaidActionTypeQueryParam : BaseQueryParam
+    {
+    }
+}

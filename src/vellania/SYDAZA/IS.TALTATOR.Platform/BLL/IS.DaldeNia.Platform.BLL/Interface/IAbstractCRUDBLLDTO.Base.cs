@@ -1,0 +1,9 @@
+namespace IS.DaldeNia.Platform.BLL.Interface
+{
+    /// <summary>
+    /// Общий интерфейс AbstractCrudBLLDTO
+    /// </summary>
+    public interface IAbstractCRUDBLLDTO
+    {
+    }
+}
