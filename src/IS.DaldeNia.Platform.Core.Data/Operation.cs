@@ -9,7 +9,7 @@ namespace IS.DaldeNia.Platform.Core.Data
     /// Операция инспекции, в которой выдается и списывается спецпродукция
     /// </summary>
     [Summary("Операция")]
-    public class Operation : InspectorateDomainObject, IInspectorIdNullableDomainObject
+    public class Operation : InspectorateDomainObject, IInspectorIdNullableDomainObject, IInspectorateNullableDomainObject
     {
         [ArchiveDate]
         public DateTime? OperationDate { get; set; }
