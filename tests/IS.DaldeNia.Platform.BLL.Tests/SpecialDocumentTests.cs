@@ -137,7 +137,7 @@ namespace IS.DaldeNia.Platform.BLL.Tests
             }
         }
 
-        private static ResultSave SaveOperation(ExecuteType executeType, long id, string query, DateTime? operationDate = null)
+        internal static ResultSave SaveOperation(ExecuteType executeType, long id, string query, DateTime? operationDate = null)
         {
             using (var uow = new UnitOfWorkPlatform())
             {
