@@ -18,8 +18,8 @@ namespace IS.DaldeNia.Platform.BLL.Tests
             Assert.False(CheckRequisites.CheckInn("77070838"));
             Assert.True(CheckRequisites.CheckOGRN("1027700132195"));
             Assert.False(CheckRequisites.CheckOGRN("1027700132196"));
-            Assert.True(CheckRequisites.CheckOGRN("304500116000157"));
-            Assert.False(CheckRequisites.CheckOGRN("304500116000158"));
+            Assert.True(CheckRequisites.CheckOGRN("304500116000191"));
+            Assert.False(CheckRequisites.CheckOGRN("304500116000190"));
             Assert.True(CheckRequisites.CheckKpp("773601001"));
             Assert.False(CheckRequisites.CheckKpp("77360100"));
             Assert.True(CheckRequisites.CheckBIK("044525225"));
