@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using IS.DaldeNia.Platform.BLL;
 using IS.DaldeNia.Platform.Common;
 using IS.DaldeNia.Platform.Core.Data;
-using IS.DaldeNia.Platform.Core.Data.Domain;
 using IS.DaldeNia.Platform.DAL.Common;
 using IS.DaldeNia.Platform.Database;
 using Xunit;
