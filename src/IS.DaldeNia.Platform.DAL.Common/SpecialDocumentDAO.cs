@@ -19,7 +19,7 @@ namespace IS.DaldeNia.Platform.DAL.Common
         public List<SpecialDocument> GetBusy(long specialDocumentBlock_Id, long? inspectorate_Id)
         {
             return DbSetView.Where(x => x.SpecialDocumentBlock_Id == specialDocumentBlock_Id).ToList()
-                .Where(x => GetStateType(GetLastState(x)) == IssuedStateType || GetStateType(GetLastState(x)) == SpoiledStateType)
+                .Where(x => new long?[] { IssuedStateType, SpoiledStateType }.Contains(GetStateType(GetLastState(x))))
                 .ToList();
         }
 
