@@ -22,6 +22,7 @@ namespace IS.DaldeNia.Platform.BLL.Tests
             Assert.False(CheckRequisites.CheckOGRN("304500116000190"));
             Assert.True(CheckRequisites.CheckKpp("773601001"));
             Assert.False(CheckRequisites.CheckKpp("77360100"));
+            Assert.False(CheckRequisites.CheckKpp("КПП 0 НЕТ"));
             Assert.True(CheckRequisites.CheckBIK("044525225"));
             Assert.False(CheckRequisites.CheckBIK("04452522"));
             Assert.True(CheckRequisites.CheckKBK("18811630020016000140"));

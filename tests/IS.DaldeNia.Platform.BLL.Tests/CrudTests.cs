@@ -125,7 +125,9 @@ namespace IS.DaldeNia.Platform.BLL.Tests
                 Dictionary<string, object> totalSummary;
                 Assert.Equal(new[] { "Kbk" }, bll.GetData(new BaseQueryParam(), out totalSummary).Cast<TableSavedParamColums>().Select(x => x.ControllerName));
 
+                var readByOtherRequest = TableSavedParamColumsBLL.GetListCacheRepository;
                 var saved = bll.SaveWithPrepareItem(new TableSavedParamColums { ControllerName = "Role" }, ExecuteType.Insert, Query(), null);
+                Assert.Equal(new[] { "Kbk" }, readByOtherRequest.Select(x => x.ControllerName));
                 Assert.Equal(new[] { "Kbk", "Role" }, bll.GetData(new BaseQueryParam(), out totalSummary).Cast<TableSavedParamColums>().Select(x => x.ControllerName));
                 Assert.True(bll.DeleteItem(saved.ItemId.Value, null, Query()).IsSaved);
                 Assert.Equal(new[] { "Kbk" }, bll.GetData(new BaseQueryParam(), out totalSummary).Cast<TableSavedParamColums>().Select(x => x.ControllerName));

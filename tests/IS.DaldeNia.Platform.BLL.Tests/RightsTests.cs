@@ -76,9 +76,12 @@ namespace IS.DaldeNia.Platform.BLL.Tests
                 Assert.StartsWith("Добавление, редактирование и удаление записей разрешено только областному инспектору", check(new InspectorValidateRightItem(), district, districtRole));
 
                 var options = new RegionOptionBLL(new List<UserRights>(), uow);
-                Assert.Equal("разрешено", check(new CentralizationDictionaryValidateRightItem(options, 300), district, districtRole));
+                Assert.StartsWith("Управление данными в справочнике запрещено!", check(new CentralizationDictionaryValidateRightItem(options, 300), district, districtRole));
+                Assert.Equal("разрешено", check(new CentralizationDictionaryValidateRightItem(options, 300), admin, new Role { Inspectorate_Id = RegionId }));
+                Assert.Equal("разрешено", check(new CentralizationDictionaryValidateRightItem(options, 301), district, districtRole));
                 Assert.StartsWith("Управление данными в справочнике запрещено!", check(new CentralizationDictionaryValidateRightItem(options, 300), admin, districtRole));
-                Assert.Equal(otherInspectorate, check(new CentralizationDictionaryValidateRightItem(options, 301), admin, new Role { Inspectorate_Id = RegionId }));
+                Assert.Equal("разрешено", check(new CentralizationDictionaryValidateRightItem(options, 301), admin, new Role { Inspectorate_Id = RegionId }));
+                Assert.Equal(otherInspectorate, check(new CentralizationDictionaryValidateRightItem(options, 301), admin, districtRole));
 
                 var waybill = new InspectorateReceiptInvoiceWaybill { Inspector = district, IssueInspector = admin };
                 waybill.InspectorateSpecialDocumentBlock.Add(new InspectorateSpecialDocumentBlock { SpecialDocumentBlock = new SpecialDocumentBlock(), InspectorateReceiptInvoiceWaybill = waybill });

@@ -28,7 +28,7 @@ namespace IS.DaldeNia.Platform.BLL
 		/// <param name="kpp">КПП</param>
 		public static bool CheckKpp(string kpp)
 		{
-			var pattern = @"(([0-9]{1}[1-9]{1}|[1-9]{1}[0-9]{1})([0-9]{2})([0-9A-F]{2})([0-9]{3})|0)";
+			var pattern = @"^(([0-9]{1}[1-9]{1}|[1-9]{1}[0-9]{1})([0-9]{2})([0-9A-F]{2})([0-9]{3})|0)$";
 			// Причина и код постановки (КПП) юридического лица 
 			Regex rg = new Regex(pattern);
 			return (string.IsNullOrWhiteSpace(kpp) || kpp.Length != 9 || !(rg.IsMatch(kpp))) ? false : true;

@@ -40,9 +40,12 @@ namespace IS.DaldeNia.Platform.BLL
         private void InitCacheReposytory()
         {
             _cacheRepository = new CacheRepository<T>(uow);
-            if (CacheRepository<T>.ListCacheReposytory == null || CacheRepository<T>.ListCacheReposytory.Count == 0)
+            lock (_cacheLock)
             {
-                CacheRepository<T>.ListCacheReposytory = GetCRUDDAO().GetAll();
+                if (CacheRepository<T>.ListCacheReposytory == null || CacheRepository<T>.ListCacheReposytory.Count == 0)
+                {
+                    CacheRepository<T>.ListCacheReposytory = GetCRUDDAO().GetAll();
+                }
             }
         }
 
@@ -63,6 +66,8 @@ namespace IS.DaldeNia.Platform.BLL
             public static List<T2> ListCacheReposytory { get; internal set; }
         }
         private CacheRepository<T> _cacheRepository;
+        // Кэш общий для всех запросов: список не меняется на месте, изменения заменяют его под блокировкой
+        private static readonly object _cacheLock = new object();
 
         protected override IAbstractGetAllDAO GetAllDAO()
         {
@@ -93,8 +98,11 @@ namespace IS.DaldeNia.Platform.BLL
             ResultSave resultSaveBase = base.DeleteSaveContext(prepareItemResult, baseParamValidate, resultSave);
             if (resultSaveBase.IsSaved == true)
             {
-                CacheRepository<T>.ListCacheReposytory =
-                  DeleteParamInChache(prepareItemResult.Item.Id);
+                lock (_cacheLock)
+                {
+                    CacheRepository<T>.ListCacheReposytory =
+                      DeleteParamInChache(prepareItemResult.Item.Id);
+                }
             }
 
             return resultSaveBase;
@@ -111,14 +119,19 @@ namespace IS.DaldeNia.Platform.BLL
 
         private void AddParamInChache(T item)
         {
-            if (CacheRepository<T>.ListCacheReposytory != null)
+            lock (_cacheLock)
             {
-                T p = CacheRepository<T>.ListCacheReposytory.FirstOrDefault(x => x.Id == item.Id);
-                if (p != null)
+                if (CacheRepository<T>.ListCacheReposytory != null)
                 {
-                    CacheRepository<T>.ListCacheReposytory.Remove(p);
+                    List<T> list = new List<T>(CacheRepository<T>.ListCacheReposytory);
+                    T p = list.FirstOrDefault(x => x.Id == item.Id);
+                    if (p != null)
+                    {
+                        list.Remove(p);
+                    }
+                    list.Add(item);
+                    CacheRepository<T>.ListCacheReposytory = list;
                 }
-                CacheRepository<T>.ListCacheReposytory.Add(item);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace IS.DaldeNia.Platform.BLL.Validate
             
             if(isMainInspector && isMain && hasBaseRight ||
                (!isMainInspector && !isMain) && hasBaseRight ||
-                !isMainInspector && isMain && hasBaseRight)
+                isMainInspector && !isMain && hasBaseRight)
             {
                 result = true;
             }
