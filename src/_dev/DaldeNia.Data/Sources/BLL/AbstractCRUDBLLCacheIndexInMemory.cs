@@ -123,12 +123,7 @@ namespace IS.DaldeNia.Platform.BLL
             {
                 if (CacheRepository<T>.ListCacheReposytory != null)
                 {
-                    List<T> list = new List<T>(CacheRepository<T>.ListCacheReposytory);
-                    T p = list.FirstOrDefault(x => x.Id == item.Id);
-                    if (p != null)
-                    {
-                        list.Remove(p);
-                    }
+                    List<T> list = DeleteParamInChache(item.Id);
                     list.Add(item);
                     CacheRepository<T>.ListCacheReposytory = list;
                 }
