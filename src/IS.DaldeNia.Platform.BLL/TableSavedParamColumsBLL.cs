@@ -24,11 +24,11 @@ namespace IS.DaldeNia.Platform.BLL
             return new SortingValue("ControllerName", OrderType.ASC);
         }
 
-        public TableSavedParamColums GetSavedParam(string сontrollerName, long inspector_id)
+        public TableSavedParamColums GetSavedParam(string controllerName, long inspector_id)
         {
 
             var queryParam = new BaseQueryParam();
-            queryParam.AddSearchByField("ControllerName", TypeTableFilterConsts.EQUALS, сontrollerName);
+            queryParam.AddSearchByField("ControllerName", TypeTableFilterConsts.EQUALS, controllerName);
             queryParam.AddSearchByField("Inspector_Id", TypeTableFilterConsts.EQUALS, inspector_id.ToString());
             queryParam.sortDefault = DefaultSortGetAll().Name;
             List<KeyDecimalValue> statistikaValues;
