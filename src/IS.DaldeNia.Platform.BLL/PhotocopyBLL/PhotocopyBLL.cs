@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using IS.DaldeNia.Platform.BLL.Common;
+using IS.DaldeNia.Platform.BLL.Consts;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.BLL.Interface;
 using IS.DaldeNia.Platform.Core.Data;
@@ -54,7 +55,7 @@ namespace IS.DaldeNia.Platform.BLL.PhotocopyBLL
                 string _myType = GetFileTypeByPath(path);
                 try
                 {
-                    if (_myType == "JPG")
+                    if (_myType == FileTypeConst.JPG)
                     {
                         if (!File.Exists(path))
                         {

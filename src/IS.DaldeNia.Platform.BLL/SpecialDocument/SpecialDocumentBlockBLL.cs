@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using IS.DaldeNia.Platform.BLL.Common;
+using IS.DaldeNia.Platform.BLL.Consts;
 using IS.DaldeNia.Platform.BLL.Param;
 using IS.DaldeNia.Platform.Core.Data;
 using IS.DaldeNia.Platform.Core.Data.Consts;
@@ -92,7 +93,7 @@ namespace IS.DaldeNia.Platform.BLL.SpecialDocument
                 {
                     result.IsValidate = true;
                     result.AddQuestion(entered, "Вы ввели " + newBlockLength + " " 
-                        + RuEndingsHelper.getNumEnding(newBlockLength, RuEndingsHelper.formEndings) + ". Продолжить?", false, "Validate", MessageTypeIcon.Question, false, false);
+                        + RuEndingsHelper.getNumEnding(newBlockLength, RuEndingsHelper.formEndings) + ". Продолжить?", false, QuestionConsts.Validate, MessageTypeIcon.Question, false, false);
                 }
             }
 
@@ -133,14 +134,14 @@ namespace IS.DaldeNia.Platform.BLL.SpecialDocument
                     if (otherReceiptInvoiceWaybill.Id == param.Id)
                     {
                         result.AddQuestion(blockExistsInThisWaybill, 
-                            "Данный блок уже есть в этой накладной." + Environment.NewLine + "Продолжить?", false, "Validate", MessageTypeIcon.Question, false, false);
+                            "Данный блок уже есть в этой накладной." + Environment.NewLine + "Продолжить?", false, QuestionConsts.Validate, MessageTypeIcon.Question, false, false);
                     }
                     else
                     {
                         result.AddQuestion(blockExistsInOtherWaybill, 
                            "Данный блок уже есть в другой накладной.\n" + "Накладная № " + otherReceiptInvoiceWaybill.Number
                                + " от " + otherReceiptInvoiceWaybill.DocumentDate.Value + ".",
-                               false, "Validate", MessageTypeIcon.Question, false, false);
+                               false, QuestionConsts.Validate, MessageTypeIcon.Question, false, false);
                     }
                 }
             }
