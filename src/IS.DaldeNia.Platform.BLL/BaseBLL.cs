@@ -143,7 +143,7 @@ namespace IS.DaldeNia.Platform.BLL
             {
                 if (!summaryResultFromDao.Any(x => x.Key == summaryValue.Name))
                 {
-                    totalSummary.Add(summaryValue.Name, summaryValue.SummaryType == SummaryType.COUNT ? (decimal)0 : (decimal)0);
+                    totalSummary.Add(summaryValue.Name, 0m);
                     continue;
                 }
                 var totalItem = summaryResultFromDao.Single(x => x.Key == summaryValue.Name);
@@ -274,7 +274,7 @@ namespace IS.DaldeNia.Platform.BLL
                 }
                 if (CurrentUserInspector != null && CurrentUserInspector.Inspectorate == null)
                 {
-                    CurrentUserInspector.Inspectorate = GetInspectorateDAO().GetById(CurrentUserInspector.Inspectorate_Id.Value); ;
+                    CurrentUserInspector.Inspectorate = GetInspectorateDAO().GetById(CurrentUserInspector.Inspectorate_Id.Value);
                 }
             }
             catch { }

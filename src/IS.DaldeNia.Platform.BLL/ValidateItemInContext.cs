@@ -47,8 +47,8 @@ namespace IS.DaldeNia.Platform.BLL
                 validateDBException.IsValidate = false;
                 if (error.ValidationErrors.Count > 0)
                 {
-                    string message; ;
-                    ShowErrors(error, (object)error.Entry.Entity, out message);
+                    string message;
+                    ShowErrors(error, error.Entry.Entity, out message);
                     validateDBException.Message = new StringBuilder(validateDBException.Message).Append(message).ToString();
                 }
             }

@@ -40,8 +40,7 @@ namespace IS.DaldeNia.Platform.BLL.AbstractOperationCRUDBLL
             var unionList = item.SpoiledSpecialDocumentList.Union(newSpoiledSpecialDocumentList).ToArray();
             if (unionList.Any(x => x.Id <= 0))
             {
-                var mess = "Не указан бланк спецпродукции, которую Вы хотите пометить, как испорченную";
-                prepResult.AddError(mess);
+                prepResult.AddError("Не указан бланк спецпродукции, которую Вы хотите пометить, как испорченную");
                 return prepResult;
             }
 
@@ -49,8 +48,7 @@ namespace IS.DaldeNia.Platform.BLL.AbstractOperationCRUDBLL
 
             foreach (var sp in unionList)
             {
-                var spTemp = _specDocDao.GetById(sp.Id);
-                item.SpoiledSpecialDocumentList.Add(spTemp);
+                item.SpoiledSpecialDocumentList.Add(_specDocDao.GetById(sp.Id));
             }
 
             return prepResult;

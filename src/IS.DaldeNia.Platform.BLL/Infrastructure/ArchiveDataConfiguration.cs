@@ -14,7 +14,6 @@ namespace IS.DaldeNia.Platform.BLL.Infrastructure
             DateTime serverDateTime,
             bool isAllowInspector)
         {
-            ArchiveType = ArchiveTypeENUM.NONE;
             ArchiveType = GetArchiveType(archiveType);
             ArchivePeriod = archivePeriod;
             ArchiveBeforeDate = archiveBeforeDate;

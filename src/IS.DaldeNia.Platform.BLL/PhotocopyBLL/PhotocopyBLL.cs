@@ -157,10 +157,10 @@ namespace IS.DaldeNia.Platform.BLL.PhotocopyBLL
                     eps.Param[0] = parameterQuality;
 
                     // сохраняем в поток
-                    using (Stream myStream = new MemoryStream())
+                    using (MemoryStream myStream = new MemoryStream())
                     {
                         image.Save(myStream, codec, eps);
-                        buffer = (myStream as MemoryStream).ToArray();
+                        buffer = myStream.ToArray();
                     }
                 }
                 else
@@ -170,10 +170,10 @@ namespace IS.DaldeNia.Platform.BLL.PhotocopyBLL
             }
             else
             {
-                using (Stream myStream = new MemoryStream())
+                using (MemoryStream myStream = new MemoryStream())
                 {
                     image.Save(myStream, ImageFormat.Jpeg);
-                    buffer = (myStream as MemoryStream).ToArray();
+                    buffer = myStream.ToArray();
                 }
             }
 
