@@ -10,9 +10,9 @@ namespace IS.DaldeNia.Platform.BLL
 
 		/// <summary>Проверяет корректность ИНН ФЛ или ЮЛ на основании проверочного алгоритма</summary>
 		/// <param name="inn">ИНН</param>
-		public static bool CheckInn(string iNN)
+		public static bool CheckInn(string inn)
 		{
-			return Person.CheckInn(iNN);
+			return Person.CheckInn(inn);
 		}
 
         public static string CheckInn(string inn, string errorMessage)

@@ -20,15 +20,15 @@ namespace IS.DaldeNia.Platform.BLL
 
         public ValidateContextResult Validate(T item)
         {
-            ValidateContextResult validateDBException = new ValidateContextResult();
-            validateDBException.IsValidate = true;
+            ValidateContextResult validateContextResult = new ValidateContextResult();
+            validateContextResult.IsValidate = true;
 
             var entity = uow.DbSet<T>().Local.FirstOrDefault(x => x == item);
             if (entity == null)
             {
-                validateDBException.IsValidate = false;
-				validateDBException.Message = "Объект не найден в контексте для проверки обязательных полей";
-                return validateDBException;
+                validateContextResult.IsValidate = false;
+				validateContextResult.Message = "Объект не найден в контексте для проверки обязательных полей";
+                return validateContextResult;
             }
 
             var listWithError = uow.Validate().ToList();
@@ -37,26 +37,26 @@ namespace IS.DaldeNia.Platform.BLL
 
             if (listWithError.Count > 0)
             {
-                foreach (DbEntityValidationResult item1 in listWithError)
+                foreach (DbEntityValidationResult validationResult in listWithError)
                 {
-                    validateDBException.AddEntity((DomainObject)item1.Entry.Entity);
+                    validateContextResult.AddEntity((DomainObject)validationResult.Entry.Entity);
                 }
 
                 var error = listWithError[0];
-                validateDBException.AddEntity((DomainObject)error.Entry.Entity);
-                validateDBException.IsValidate = false;
+                validateContextResult.AddEntity((DomainObject)error.Entry.Entity);
+                validateContextResult.IsValidate = false;
                 if (error.ValidationErrors.Count > 0)
                 {
                     string message;
                     ShowErrors(error, error.Entry.Entity, out message);
-                    validateDBException.Message = new StringBuilder(validateDBException.Message).Append(message).ToString();
+                    validateContextResult.Message = new StringBuilder(validateContextResult.Message).Append(message).ToString();
                 }
             }
 
 
 
 
-            return validateDBException;
+            return validateContextResult;
         }
 
         protected virtual bool ShowErrors(DbEntityValidationResult error, object entity, out string message)

@@ -75,10 +75,10 @@ namespace IS.DaldeNia.Platform.BLL.Param
 
         public DateTime? GetDateTime(string nameParam)
         {
-            DateTime resultBool;
-            if (DateTime.TryParse(GetString(nameParam), out resultBool))
+            DateTime resultDateTime;
+            if (DateTime.TryParse(GetString(nameParam), out resultDateTime))
             {
-                return resultBool;
+                return resultDateTime;
             }
             else
             {

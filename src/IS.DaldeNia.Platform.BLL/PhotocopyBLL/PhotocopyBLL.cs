@@ -52,10 +52,10 @@ namespace IS.DaldeNia.Platform.BLL.PhotocopyBLL
             if (!String.IsNullOrWhiteSpace(path))
             {
                 byte[] buffer = new byte[0];
-                string _myType = GetFileTypeByPath(path);
+                string fileType = GetFileTypeByPath(path);
                 try
                 {
-                    if (_myType == FileTypeConst.JPG)
+                    if (fileType == FileTypeConst.JPG)
                     {
                         if (!File.Exists(path))
                         {
@@ -80,7 +80,7 @@ namespace IS.DaldeNia.Platform.BLL.PhotocopyBLL
                     message += CheckControlImageSize(buffer);
 
                     var newPhotocopy = new Photocopy(buffer, ObjectType, 0, 1,
-                        Current.Inspectorate_Id, _myType, null, null, null);
+                        Current.Inspectorate_Id, fileType, null, null, null);
 
                     string messageReport;
                     if (PhotocopyDAO.TryToSendImage(newPhotocopy, out messageReport))

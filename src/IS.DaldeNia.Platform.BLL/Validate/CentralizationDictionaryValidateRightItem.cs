@@ -17,10 +17,10 @@ namespace IS.DaldeNia.Platform.BLL.Validate
         {
         }
 
-        public CentralizationDictionaryValidateRightItem(IGetOption iGetOption, long optionTYpe_Id)
+        public CentralizationDictionaryValidateRightItem(IGetOption iGetOption, long optionType_Id)
         {
             _iGetOption = iGetOption;
-            _optionType_Id = optionTYpe_Id;
+            _optionType_Id = optionType_Id;
         }
 
         public bool CheckInspectorateCRUDRights<T>(Inspector inspector, T item, out long? itemInspectorate_Id)

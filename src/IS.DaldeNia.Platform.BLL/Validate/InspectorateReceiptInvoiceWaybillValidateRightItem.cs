@@ -16,10 +16,10 @@ namespace IS.DaldeNia.Platform.BLL.Validate
         {
         }
 
-        public InspectorateReceiptInvoiceWaybillValidateRightItem(IGetOption iGetOption, long optionTYpe_Id)
+        public InspectorateReceiptInvoiceWaybillValidateRightItem(IGetOption iGetOption, long optionType_Id)
         {
             _iGetOption = iGetOption;
-            _optionType_Id = optionTYpe_Id;
+            _optionType_Id = optionType_Id;
         }
 
         public string GetErrorMessage()
@@ -44,9 +44,9 @@ namespace IS.DaldeNia.Platform.BLL.Validate
             {
                 throw new Exception("Не указан блок для спецпродукции для проверки прав");
             }
-            var it = ((isMain)?((InspectorateReceiptInvoiceWaybill)(object)item).IssueInspector:((InspectorateReceiptInvoiceWaybill)(object)item).Inspector);
+            var waybillInspector = ((isMain)?((InspectorateReceiptInvoiceWaybill)(object)item).IssueInspector:((InspectorateReceiptInvoiceWaybill)(object)item).Inspector);
 
-            result = inspector.Inspectorate_Id == it.Inspectorate_Id;
+            result = inspector.Inspectorate_Id == waybillInspector.Inspectorate_Id;
             if (result)
             {
                 if (isMain)
