@@ -77,7 +77,11 @@ namespace IS.DaldeNia.Platform.BLL
             {
                 foreach (long id in deleted)
                 {
-                    _childBLL.DeleteItem(id, null, null);
+                    ResultSave resultBLLDelete = _childBLL.DeleteItem(id, null, null);
+                    if (!resultBLLDelete.IsSaved)
+                    {
+                        prepareItemResult.AddError(resultBLLDelete.Message);
+                    }
                 }
             }
             if (addedOrEditedItems != null)

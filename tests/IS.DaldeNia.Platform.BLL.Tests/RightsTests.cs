@@ -33,10 +33,11 @@ namespace IS.DaldeNia.Platform.BLL.Tests
                 uow.SaveChanges();
 
                 var refused = new PrepareItemResult<Role> { Item = main.Item, IsSuccessPrepare = true };
-                new ChangeChildListInDomainObject<InspectorRole, Role>(new List<InspectorRole> { new InspectorRole() }, null,
+                new ChangeChildListInDomainObject<InspectorRole, Role>(new List<InspectorRole> { new InspectorRole() }, new List<long> { ids[0] },
                     new InspectorRoleBLL(Rights("InspectorRole", "UP"), uow), null).ChangeChildren(refused, null, "Role");
                 Assert.False(refused.IsSuccessPrepare);
                 Assert.Contains("У Вас отсутствуют права для выполнения данной операции!", refused.Message);
+                Assert.Contains("Ошибка удаления записи. У Вас отсутствуют права", refused.Message);
                 Assert.Equal("Отсутствует БЛЛ для сохранения дочерних объектов",
                     Assert.Throws<Exception>(() => new ChangeChildListInDomainObject<InspectorRole, Role>(null, null, null, null)).Message);
             }
